@@ -270,7 +270,7 @@ namespace STD_APP
 
             m_Network = SystemInformation.Network;
 
-            m_PowerStatus = SystemInformation.PowerStatus;
+            try { m_PowerStatus = SystemInformation.PowerStatus; } catch (NotImplementedException) { }
 
             m_PrimaryMonitorMaximizedWindowSize = SystemInformation.PrimaryMonitorMaximizedWindowSize;
 
@@ -818,6 +818,7 @@ namespace STD_APP
 
                 CancelEventArgs e = new CancelEventArgs();
                 Application.Exit(e);
+                Environment.Exit(0); // Mono: the next MessageBox takes the quit message
             }
         }
 
@@ -1470,9 +1471,9 @@ namespace STD_APP
 
                ConfigSave_Section_Display_FormSize();
             }
+            DisplayFunction(function);
+            DisplayStatusError(str_status, s_status);
          }
-         DisplayFunction(function);
-         DisplayStatusError(str_status, s_status);
       }
 
       /// <summary>
