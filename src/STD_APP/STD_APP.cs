@@ -538,7 +538,7 @@ namespace STD_APP
 
                foreach (string fileName in fileEntries)
                {
-                  if (Regex.IsMatch(fileName, pattern))
+                  if (Regex.IsMatch(Path.GetFileName(fileName), pattern))
                   {
                      fileList.Add(fileName);
                   }
@@ -554,7 +554,12 @@ namespace STD_APP
                      string filename = fileList[i].ToString();
                      if (File.Exists(filename))
                      {
-                        File.Delete(filename);
+                        try { File.Delete(filename); }
+                        catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                        {
+                           Globals.Journal.WriteTS(string.Format("File Not Deleted: {0}\r\n  {1}\r\n", filename, ex.Message), 9999);
+                           continue;
+                        }
                         string str = string.Format(@"File Deleted: {0}" + "\r\n", filename);
                         Globals.Journal.WriteTS(str, 9999);
                      }
@@ -607,7 +612,7 @@ namespace STD_APP
 
                foreach (string fileName in fileEntries)
                {
-                  if (Regex.IsMatch(fileName, pattern))
+                  if (Regex.IsMatch(Path.GetFileName(fileName), pattern))
                   {
                      fileList.Add(fileName);
                   }
@@ -627,8 +632,12 @@ namespace STD_APP
                      if(!Directory.Exists(theTargetDirectory))
                         Directory.CreateDirectory(theTargetDirectory);
                      
-                     File.Copy(filename, resultname, true);
-                     File.Delete(filename);
+                     try { File.Copy(filename, resultname, true); File.Delete(filename); }
+                     catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                     {
+                        Globals.Journal.WriteTS(string.Format("File Not Archived: {0}\r\n  {1}\r\n", filename, ex.Message), 9999);
+                        continue;
+                     }
                      string str = string.Format("File Archived: {0}\r\n  From: {1}\r\n  To:   {2}\r\n", 
                                                  basename, 
                                                  theDirectory, 
@@ -661,7 +670,7 @@ namespace STD_APP
 
              foreach (string fileName in fileEntries)
                {
-                  Match m = Regex.Match(fileName, pattern, RegexOptions.IgnoreCase);
+                  Match m = Regex.Match(Path.GetFileName(fileName), pattern, RegexOptions.IgnoreCase);
 
                   if (m.Success)
                   {
@@ -669,7 +678,12 @@ namespace STD_APP
                      TimeSpan age = DateTime.Now - lastWriteTime;
                      if (age > theFileAge)
                      {
-                        File.Delete(fileName);
+                        try { File.Delete(fileName); }
+                        catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                        {
+                           Globals.Journal.WriteTS(string.Format("File Not Deleted: {0}\r\n  {1}\r\n", fileName, ex.Message), 9999);
+                           continue;
+                        }
                         string str = string.Format("File Deleted:\r\n {0}\r\n", fileName);
                         Globals.Journal.WriteTS(str, 9999);
                      }
@@ -695,7 +709,7 @@ namespace STD_APP
 
             foreach (string fileName in fileEntries)
             {
-               Match m = Regex.Match(fileName, pattern, RegexOptions.IgnoreCase);
+               Match m = Regex.Match(Path.GetFileName(fileName), pattern, RegexOptions.IgnoreCase);
 
                if (m.Success)
                {
@@ -709,8 +723,12 @@ namespace STD_APP
                       if (!Directory.Exists(theTargetDirectory))
                           Directory.CreateDirectory(theTargetDirectory);
 
-                      File.Copy(fileName, basename, true);
-                      File.Delete(fileName);
+                      try { File.Copy(fileName, basename, true); File.Delete(fileName); }
+                      catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                      {
+                         Globals.Journal.WriteTS(string.Format("File Not Archived: {0}\r\n  {1}\r\n", fileName, ex.Message), 9999);
+                         continue;
+                      }
                       string str = string.Format("File Archive: {0}\r\n  From: {1}\r\n  To:   {2}\r\n",
                                                   device,
                                                   theSourceDirectory,

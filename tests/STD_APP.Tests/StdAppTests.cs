@@ -143,7 +143,8 @@ public class StdAppTests
    [Fact]
    public void Start_Enforces_Log_Retention_By_Days_And_Count()
    {
-      string logs = Path.Combine(m_Directory, "Logs");
+      // The folder's name matches both patterns: only the files' names are to be matched
+      string logs = Path.Combine(m_Directory, "Logs.txt.log");
       Directory.CreateDirectory(logs);
       File_Aged(Path.Combine(logs, "old.log"), TimeSpan.FromDays(10));
       for (int i = 1; i <= 4; i++)
@@ -151,14 +152,15 @@ public class StdAppTests
       File_Aged(Path.Combine(logs, "t0.txt"), TimeSpan.FromHours(1));
       File_Aged(Path.Combine(logs, "t1.txt"), TimeSpan.FromDays(1));
       File_Aged(Path.Combine(logs, "t3.txt"), TimeSpan.FromDays(3));
+      File_Aged(Path.Combine(logs, "t9.txt"), TimeSpan.FromDays(9));
 
       using (StdApp stdApp = Start("[Logging]\nLog.Retention.Enforced=YES\n" +
-                                   "Delete.Logs=Logs,Archive,.*\\.log,5,3\n" +
-                                   "Archive.Logs=Logs,Archive,.*\\.txt,2,1\n", false))
+                                   "Delete.Logs=Logs.txt.log,Archive,.*\\.log,5,3\n" +
+                                   "Archive.Logs=Logs.txt.log,Archive,.*\\.txt,2,1\n", false))
       {
          Assert.Equal(new[] { "a1.log", "a2.log", "a3.log", "t0.txt" },
                       Directory.GetFiles(logs).Select(Path.GetFileName).OrderBy(f => f));
-         Assert.Equal(new[] { "t1.txt", "t3.txt" },
+         Assert.Equal(new[] { "t1.txt", "t3.txt", "t9.txt" },
                       Directory.GetFiles(Path.Combine(m_Directory, "Archive")).Select(Path.GetFileName).OrderBy(f => f));
          string journal = JournalText();
          Assert.Matches(@"File Deleted:\s+\S*old\.log", journal);
@@ -172,17 +174,36 @@ public class StdAppTests
    public void Log_Retention_Journals_Bad_Entries_And_Missing_Folders_And_Waits_For_Enforced()
    {
       File_Aged(Path.Combine(m_Directory, "old.log"), TimeSpan.FromDays(10));
-      string entries = "Delete.Bad=Logs,.*\nDelete.Here=.,Archive,old\\.log,1,-1\nArchive.Missing=Nope,Archive,.*,1,1\n";
+      string entries = "Delete.Bad=Logs,.*\nDelete.Here=.,Archive,old\\.log,1,-1\nArchive.Missing=Nope,Archive,.*,1,1\n" +
+                       "Delete.Held=Held,Archive,.*\\.log,1,0\nArchive.Held=Held,Archive,.*\\.txt,1,0\n";
 
-      using (StdApp stdApp = Start("[Logging]\nLog.Retention.Enforced=NO\n" + entries, false))
-         Assert.True(File.Exists(Path.Combine(m_Directory, "old.log")));
-
-      using (StdApp stdApp = Start("[Logging]\nLog.Retention.Enforced=YES\n" + entries, false))
+      // Files that cannot be deleted, as ones that another instance holds
+      string held = Path.Combine(m_Directory, "Held");
+      Directory.CreateDirectory(held);
+      File_Aged(Path.Combine(held, "held.log"), TimeSpan.FromDays(10));
+      File_Aged(Path.Combine(held, "held.txt"), TimeSpan.FromDays(10));
+      string files = "\"" + Path.Combine(held, "held.log") + "\" \"" + Path.Combine(held, "held.txt") + "\"";
+      System.Diagnostics.Process.Start("chattr", "+i " + files).WaitForExit();
+      try
       {
-         Assert.False(File.Exists(Path.Combine(m_Directory, "old.log")));
-         string journal = JournalText();
-         Assert.Contains("Invalid Action: Delete,Logs,.*", journal);
-         Assert.Matches(@"Directory Does Not Exist: .*Nope", journal);
+         using (StdApp stdApp = Start("[Logging]\nLog.Retention.Enforced=NO\n" + entries, false))
+            Assert.True(File.Exists(Path.Combine(m_Directory, "old.log")));
+
+         using (StdApp stdApp = Start("[Logging]\nLog.Retention.Enforced=YES\n" + entries, false))
+         {
+            Assert.False(File.Exists(Path.Combine(m_Directory, "old.log")));
+            Assert.Equal(new[] { "held.log", "held.txt" }, Directory.GetFiles(held).Select(Path.GetFileName).OrderBy(f => f));
+            string journal = JournalText();
+            Assert.Contains("Invalid Action: Delete,Logs,.*", journal);
+            Assert.Matches(@"Directory Does Not Exist: .*Nope", journal);
+            Assert.Matches(@"File Not Deleted: \S*held\.log", journal);
+            Assert.Matches(@"File Not Archived: \S*held\.txt", journal);
+            Assert.DoesNotMatch(@"File (Deleted:\s+|Archived?: )\S*held", journal);
+         }
+      }
+      finally
+      {
+         System.Diagnostics.Process.Start("chattr", "-i " + files).WaitForExit();
       }
    }
 
