@@ -354,9 +354,9 @@ namespace STD_APP
          foreach (string key in keyList)
          {
             int index = key.IndexOf(".");
-            string foo = key.Substring( 0, index);
+            string action = key.Substring( 0, index);
             string parameter = Globals.ConfigFile.GetParameter(C_Section_Logging, key);
-            actionItems.Add(string.Format("{0},{1}", foo, parameter));
+            actionItems.Add(string.Format("{0},{1}", action, parameter));
          }
 
          keyList = Globals.ConfigFile.GetKeys(C_Section_Logging, @"Archive\..*");
@@ -364,9 +364,9 @@ namespace STD_APP
          foreach (string key in keyList)
          {
             int index = key.IndexOf(".");
-            string foo = key.Substring(0, index);
+            string action = key.Substring(0, index);
             string parameter = Globals.ConfigFile.GetParameter(C_Section_Logging, key);
-            actionItems.Add(string.Format("{0},{1}", foo, parameter));
+            actionItems.Add(string.Format("{0},{1}", action, parameter));
          }
 
          return actionItems;
@@ -380,7 +380,7 @@ namespace STD_APP
       {
          ArrayList items = new ArrayList();
 
-         string[] foo = theActionItem.Split(new char[] { ',' });
+         string[] fields = theActionItem.Split(new char[] { ',' });
 
          string action = "";
          string directory = "";
@@ -390,16 +390,16 @@ namespace STD_APP
          string s_counts = "";
 
          string str;
-         int count = foo.Length;
+         int count = fields.Length;
          switch(count)
          {
             case 6:
-               action          = foo[0];
-               directory       = foo[1];
-               targetdirectory = foo[2];
-               pattern         = foo[3];
-               s_days          = foo[4];
-               s_counts        = foo[5];
+               action          = fields[0];
+               directory       = fields[1];
+               targetdirectory = fields[2];
+               pattern         = fields[3];
+               s_days          = fields[4];
+               s_counts        = fields[5];
                items.Add(action);
                items.Add(directory);
                items.Add(targetdirectory);
@@ -437,8 +437,8 @@ namespace STD_APP
          string theDirectory = "";
          string theTargetDirectory = "";
 
-         string result = @"\w:\\";
-         if(Regex.IsMatch(directory, result))
+         string drivePattern = @"\w:\\";
+         if(Regex.IsMatch(directory, drivePattern))
             theDirectory = directory;
          else
             theDirectory = Globals.Directory + "\\" + directory.Trim(new char[] { '\\' });
@@ -479,14 +479,14 @@ namespace STD_APP
          string theTargetDirectory = "";
 
          // Source Directory
-         string result = @"\w:\\";
-         if(Regex.IsMatch(directory, result))
+         string drivePattern = @"\w:\\";
+         if(Regex.IsMatch(directory, drivePattern))
             theDirectory = directory;
          else
             theDirectory = Globals.Directory + "\\" + directory.Trim(new char[] { '\\' });
 
          // Target Directory
-         if (Regex.IsMatch(target, result))
+         if (Regex.IsMatch(target, drivePattern))
             theTargetDirectory = target;
          else
             theTargetDirectory = Globals.Directory + "\\" + target.Trim(new char[] { '\\' });
@@ -523,8 +523,8 @@ namespace STD_APP
          string theTargetDirectory = "";
 
          // Source Directory
-         string result = @"\w:\\";
-         if(Regex.IsMatch(directory, result))
+         string drivePattern = @"\w:\\";
+         if(Regex.IsMatch(directory, drivePattern))
             theDirectory = directory;
          else
             theDirectory = Globals.Directory + "\\" + directory.Trim(new char[] { '\\' });
@@ -591,14 +591,14 @@ namespace STD_APP
          string theTargetDirectory = "";
 
          // Source Directory
-         string result = @"\w:\\";
-         if(Regex.IsMatch(directory, result))
+         string drivePattern = @"\w:\\";
+         if(Regex.IsMatch(directory, drivePattern))
             theDirectory = directory;
          else
             theDirectory = Globals.Directory + "\\" + directory.Trim(new char[] { '\\' });
 
          // Target Directory
-         if (Regex.IsMatch(target, result))
+         if (Regex.IsMatch(target, drivePattern))
             theTargetDirectory = target;
          else
             theTargetDirectory = Globals.Directory + "\\" + target.Trim(new char[] { '\\' });
@@ -717,20 +717,20 @@ namespace STD_APP
                   TimeSpan age = DateTime.Now - lastWriteTime;
                   if (age > theFileAge)
                   {
-                      string device = Path.GetFileName(fileName);
-                      string basename = theTargetDirectory + "\\" + device;
+                      string basename = Path.GetFileName(fileName);
+                      string resultname = theTargetDirectory + "\\" + basename;
 
                       if (!Directory.Exists(theTargetDirectory))
                           Directory.CreateDirectory(theTargetDirectory);
 
-                      try { File.Copy(fileName, basename, true); File.Delete(fileName); }
+                      try { File.Copy(fileName, resultname, true); File.Delete(fileName); }
                       catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                       {
                          Globals.Journal.WriteTS(string.Format("File Not Archived: {0}\r\n  {1}\r\n", fileName, ex.Message), 9999);
                          continue;
                       }
                       string str = string.Format("File Archive: {0}\r\n  From: {1}\r\n  To:   {2}\r\n",
-                                                  device,
+                                                  basename,
                                                   theSourceDirectory,
                                                   theTargetDirectory);
                       Globals.Journal.WriteTS(str, 9999);
@@ -1302,13 +1302,13 @@ namespace STD_APP
          string current = TW_SIZE.Value.ToString();
 
          // Build Dependent Keywords
-         string sectionName = "Form.Size." + current;
+         string str_Size = "Form.Size." + current;
          string str_ScrollBars = "ScrollBars." + current;
          string str_Offset = "ScrollOffset." + current;
 
          string val = string.Format("{0},{1}", Width.ToString(), Height.ToString());
          // Change Current Form Size for a Given Index
-         Globals.ConfigFile.SetParameter("Display", sectionName, val, "Form Size:     Size #" + current, 41);
+         Globals.ConfigFile.SetParameter("Display", str_Size, val, "Form Size:     Size #" + current, 41);
 
          val = string.Format("{0}", Conv.ConvertToString(AutoScroll, "YES", "NO"));
          // Change ScrollBar Mode for a Given Index
