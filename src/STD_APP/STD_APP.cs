@@ -13,7 +13,6 @@ using BASIC_FORM;
 using CONV_LIB;
 using GLOBALS;
 using INICFG_LIB;
-using STD_APP;
 
 namespace STD_APP
 {
@@ -435,7 +434,6 @@ namespace STD_APP
          int counts = CONV_LIB.Conv.ConvertToInt32(s_counts, -1);
 
          string theDirectory = "";
-         string theTargetDirectory = "";
 
          string drivePattern = @"\w:\\";
          if(Regex.IsMatch(directory, drivePattern))
@@ -520,7 +518,6 @@ namespace STD_APP
          int counts = CONV_LIB.Conv.ConvertToInt32(s_counts, -1);
 
          string theDirectory = "";
-         string theTargetDirectory = "";
 
          // Source Directory
          string drivePattern = @"\w:\\";
@@ -969,11 +966,10 @@ namespace STD_APP
          m_ConfigIsLoading = true;
 
          TW_SIZE.Minimum = 0;
-         string str = null;
-         TW_SIZE.Maximum = Conv.StringToInt32(str = Globals.ConfigFile.GetParameter("Display", C_Sizes),
+         TW_SIZE.Maximum = Conv.StringToInt32(Globals.ConfigFile.GetParameter("Display", C_Sizes),
                                         C_Default_Sizes);
 
-         int current = Conv.StringToInt32(str = Globals.ConfigFile.GetParameter("Display", C_CurrentSize),
+         int current = Conv.StringToInt32(Globals.ConfigFile.GetParameter("Display", C_CurrentSize),
                                         C_Default_Sizes);
 
          TW_SIZE.Value = (current <= TW_SIZE.Maximum) ? current : TW_SIZE.Maximum;
@@ -986,7 +982,6 @@ namespace STD_APP
       protected virtual bool ConfigLoad_Section_Display_FormLocation()
         {
             bool status = true;
-            string foo;
             Point point = new Point(0, 0);
 
 
@@ -1004,9 +999,9 @@ namespace STD_APP
             }
             else
             {
-                point.X = Conv.StringToInt32(foo = Globals.ConfigFile.GetParameter("Display", C_FormLocationX),
+                point.X = Conv.StringToInt32(Globals.ConfigFile.GetParameter("Display", C_FormLocationX),
                                              C_Default_PositionX);
-                point.Y = Conv.StringToInt32(foo = Globals.ConfigFile.GetParameter("Display", C_FormLocationY),
+                point.Y = Conv.StringToInt32(Globals.ConfigFile.GetParameter("Display", C_FormLocationY),
                                              C_Default_PositionY);
             }
 
@@ -1128,9 +1123,7 @@ namespace STD_APP
 
          #region "Log Retention Keywords" ------------------------------------
 
-         string s_bool;
-
-         bool LogRetention = Conv.StringToBoolean(s_bool = Globals.ConfigFile.GetParameter(C_Section_Logging,
+         bool LogRetention = Conv.StringToBoolean(Globals.ConfigFile.GetParameter(C_Section_Logging,
                                                                                 C_LogRetentionEnforced),
                                                                                 C_Default_LogRetentionEnforced);
 
@@ -1264,11 +1257,6 @@ namespace STD_APP
          DisplayFunction(function);
          string str_status = "";
          string s_status = "";
-
-         //-------------------------------------
-         //-------------------------------------
-         int vScroll = VerticalScroll.Value;
-         int hScroll = HorizontalScroll.Value;
 
          // Change Current Size Index
          Globals.ConfigFile.SetParameter("Display", C_CurrentSize, TW_SIZE.Value.ToString(), "Current ThumbWheel Size Index",41);
