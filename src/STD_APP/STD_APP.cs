@@ -994,8 +994,8 @@ namespace STD_APP
                 string x_str = array[0];
                 string y_str = array[1];
 
-                point.X = Conv.StringToInt32(x_str, 10);
-                point.Y = Conv.StringToInt32(y_str, 10);
+                point.X = Conv.StringToInt32(x_str, C_Default_PositionX);
+                point.Y = Conv.StringToInt32(y_str, C_Default_PositionY);
             }
             else
             {
@@ -1318,8 +1318,8 @@ namespace STD_APP
       /// <param name="theDefault_X_Location"></param>
       /// <param name="theDefault_Y_Location"></param>
       static public Point ForceFormOnScreen(Point thePoint, 
-                                            int theDefault_X_Location = 10, 
-                                            int theDefault_Y_Location = 10)
+                                            int theDefault_X_Location = C_Default_PositionX, 
+                                            int theDefault_Y_Location = C_Default_PositionY)
         {
             Point returnedpoint = thePoint;
             string screen = OnWhichScreen(thePoint);
