@@ -236,7 +236,7 @@ namespace STD_APP
             StdAppInitialize();
         }
 
-        public void Process_Command_Line(string[] theArgs)
+        public new void Process_Command_Line(string[] theArgs)
         {
             base.Process_Command_Line(theArgs);
         }
