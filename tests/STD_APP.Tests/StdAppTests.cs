@@ -13,7 +13,7 @@ using STD_APP;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The Jobs of the Standard App Form, Run as the Start Joins it, in a Fresh Folder
+/// The Standard App Form, Run as the Start Joins it, in a Fresh Folder
 /// </summary>
 public class StdAppTests
 {
