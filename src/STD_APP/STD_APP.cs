@@ -551,7 +551,10 @@ namespace STD_APP
                      string filename = fileList[i].ToString();
                      if (File.Exists(filename))
                      {
-                        try { File.Delete(filename); }
+                        try
+                        {
+                           File.Delete(filename);
+                        }
                         catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                         {
                            Globals.Journal.WriteTS(string.Format("File Not Deleted: {0}\r\n  {1}\r\n", filename, ex.Message), 9999);
@@ -629,7 +632,11 @@ namespace STD_APP
                      if(!Directory.Exists(theTargetDirectory))
                         Directory.CreateDirectory(theTargetDirectory);
                      
-                     try { File.Copy(filename, resultname, true); File.Delete(filename); }
+                     try
+                     {
+                        File.Copy(filename, resultname, true);
+                        File.Delete(filename);
+                     }
                      catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                      {
                         Globals.Journal.WriteTS(string.Format("File Not Archived: {0}\r\n  {1}\r\n", filename, ex.Message), 9999);
@@ -675,7 +682,10 @@ namespace STD_APP
                      TimeSpan age = DateTime.Now - lastWriteTime;
                      if (age > theFileAge)
                      {
-                        try { File.Delete(fileName); }
+                        try
+                        {
+                           File.Delete(fileName);
+                        }
                         catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                         {
                            Globals.Journal.WriteTS(string.Format("File Not Deleted: {0}\r\n  {1}\r\n", fileName, ex.Message), 9999);
@@ -720,7 +730,11 @@ namespace STD_APP
                       if (!Directory.Exists(theTargetDirectory))
                           Directory.CreateDirectory(theTargetDirectory);
 
-                      try { File.Copy(fileName, resultname, true); File.Delete(fileName); }
+                      try
+                      {
+                         File.Copy(fileName, resultname, true);
+                         File.Delete(fileName);
+                      }
                       catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                       {
                          Globals.Journal.WriteTS(string.Format("File Not Archived: {0}\r\n  {1}\r\n", fileName, ex.Message), 9999);
